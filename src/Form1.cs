@@ -381,6 +381,7 @@ namespace PSPPhoto
 			// 
 			// Form1
 			// 
+			this.AutoScale = false;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.BackColor = System.Drawing.Color.Gainsboro;
 			this.ClientSize = new System.Drawing.Size(592, 345);
@@ -904,8 +905,7 @@ namespace PSPPhoto
 			string list = filename;
 			int last = list.LastIndexOf(".");
 			list = list.Substring(0, last) + ".jpg";
-			last = list.LastIndexOf("\\");
-			list = list.Substring(last);
+			list = Path.GetFileName(list);
 			return list;
 		}
 

@@ -32,30 +32,30 @@ namespace PSPPhoto
 			// 
 			this.emailLabel.Location = new System.Drawing.Point(12, 15);
 			this.emailLabel.Name = "emailLabel";
-			this.emailLabel.Size = new System.Drawing.Size(80, 16);
+			this.emailLabel.Size = new System.Drawing.Size(92, 16);
 			this.emailLabel.TabIndex = 0;
 			this.emailLabel.Text = "E-mail address:";
 			// 
 			// emailBox
 			// 
-			this.emailBox.Location = new System.Drawing.Point(96, 12);
+			this.emailBox.Location = new System.Drawing.Point(108, 12);
 			this.emailBox.Name = "emailBox";
-			this.emailBox.Size = new System.Drawing.Size(232, 20);
+			this.emailBox.Size = new System.Drawing.Size(220, 20);
 			this.emailBox.TabIndex = 1;
 			// 
 			// keyLabel
 			// 
 			this.keyLabel.Location = new System.Drawing.Point(12, 43);
 			this.keyLabel.Name = "keyLabel";
-			this.keyLabel.Size = new System.Drawing.Size(80, 16);
+			this.keyLabel.Size = new System.Drawing.Size(92, 16);
 			this.keyLabel.TabIndex = 2;
 			this.keyLabel.Text = "Key:";
 			// 
 			// keyBox
 			// 
-			this.keyBox.Location = new System.Drawing.Point(96, 40);
+			this.keyBox.Location = new System.Drawing.Point(108, 40);
 			this.keyBox.Name = "keyBox";
-			this.keyBox.Size = new System.Drawing.Size(232, 20);
+			this.keyBox.Size = new System.Drawing.Size(220, 20);
 			this.keyBox.TabIndex = 3;
 			// 
 			// okBtn

@@ -534,11 +534,20 @@ namespace PSPPhoto
 		{
 			double zoomPercent = 100 / zoomDenom;
 			zoomLabel.Text = Math.Floor(zoomPercent).ToString() + "%";
+			if (original == null)
+			{
+				return;
+			}
+			if (zoomed != null)
+			{
+				zoomed.Dispose();
+			}
 			zoomed = new Bitmap((int) Math.Floor(original.Width / zoomDenom), (int) Math.Floor(original.Height / zoomDenom));
 			Graphics g = Graphics.FromImage(zoomed);
 			g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 			g.DrawImage(original, new Rectangle(0,0,zoomed.Width,zoomed.Height),
 				new Rectangle(0,0,original.Width,original.Height),GraphicsUnit.Pixel);
+			g.Dispose();
 			placeAndDraw();
 		}
 
@@ -577,7 +586,14 @@ namespace PSPPhoto
 			DialogResult res = openImageDlg.ShowDialog();
 			if (res == DialogResult.OK)
 			{
-				original = new Bitmap(openImageDlg.FileName);
+				Bitmap loaded = new Bitmap(openImageDlg.FileName);
+				if (original != null)
+				{
+					original.Dispose();
+				}
+				//a copy, so that the file is not held open
+				original = new Bitmap(loaded);
+				loaded.Dispose();
 				sourceFilename = openImageDlg.FileName;
 				userOffsetX = 0;
 				userOffsetY = 0;
@@ -638,6 +654,8 @@ namespace PSPPhoto
 			gr.DrawImage(zoomed, drawOffsetX, drawOffsetY);
 			Brush foregroundBrush = new SolidBrush(System.Drawing.Color.FromArgb(128, 255,255,255));
 			gr.FillRectangle(foregroundBrush, 0,0,background.Width,background.Height);
+			foregroundBrush.Dispose();
+			gr.Dispose();
 
 			//copy to picture
 			if (backPicture.Image == null || 
@@ -651,6 +669,7 @@ namespace PSPPhoto
 			{
 				Graphics bp = Graphics.FromImage(backPicture.Image);
 				bp.DrawImage(background, 0,0);
+				bp.Dispose();
 			}
 			backPicture.Refresh();
 
@@ -667,6 +686,7 @@ namespace PSPPhoto
 			{
 				drawCaption(gf);
 			}
+			gf.Dispose();
 			//copy to picture
 			if (frontPicture.Image == null || 
 				frontPicture.Image.Width != foreground.Width || 
@@ -679,12 +699,14 @@ namespace PSPPhoto
 			{
 				Graphics fp = Graphics.FromImage(frontPicture.Image);
 				fp.DrawImage(foreground, 0,0);
+				fp.Dispose();
 			}
 			frontPicture.Refresh();
 
 			//draw picture in quicksave button
 			Graphics ss = Graphics.FromImage(saveToPspBtn.Image);
 			ss.DrawImage(frontPicture.Image, new Rectangle(10,2,30, 17), new Rectangle(0, 0, 480, 272), GraphicsUnit.Pixel);
+			ss.Dispose();
 			saveToPspBtn.Refresh();
 		}
 

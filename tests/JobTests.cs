@@ -151,8 +151,10 @@ namespace PSPPhoto.Tests
 		{
 			run(f =>
 			{
-				loadImage(f);
 				Button zoomOut = (Button) f.Controls["zoomOutBtn"];
+				//with nothing loaded yet
+				zoomOut.PerformClick();
+				loadImage(f);
 				zoomOut.PerformClick();
 				Assert.Equal("66%", f.Controls["zoomLabel"].Text);
 				Assert.Equal(Color.White.ToArgb(), pixel(f, 195, 136));

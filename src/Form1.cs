@@ -763,7 +763,7 @@ namespace PSPPhoto
 			ret.Alignment = captionAlignment;
 			if (captionLocation == "Left" || captionLocation == "Right")
 			{
-				ret.FormatFlags = ret.FormatFlags |= StringFormatFlags.DirectionVertical;
+				ret.FormatFlags |= StringFormatFlags.DirectionVertical;
 			}
 			return ret;
 		}

@@ -834,7 +834,7 @@ namespace PSPPhoto
 			}
 
 			string proposed = sourceFilename;
-			System.Int32 lastDot = proposed.LastIndexOf(".");
+			int lastDot = proposed.LastIndexOf(".");
 			proposed = proposed.Substring(0, lastDot);
 			proposed = proposed + "_psp.jpg";
 			saveImageDlg.FileName = proposed;

@@ -924,11 +924,11 @@ namespace PSPPhoto
 		private string distillFilename(string filename)
 		{
 			//extract the filename from the path
-			string list = filename;
-			int last = list.LastIndexOf(".");
-			list = list.Substring(0, last) + ".jpg";
-			list = Path.GetFileName(list);
-			return list;
+			string name = filename;
+			int last = name.LastIndexOf(".");
+			name = name.Substring(0, last) + ".jpg";
+			name = Path.GetFileName(name);
+			return name;
 		}
 
 		private void quickSave()
